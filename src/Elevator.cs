@@ -52,6 +52,8 @@ public class Elevator : MonoBehaviour
     {
         if (!top)
         {
+            // Set at once, so an entry during the climb starts no second climb.
+            top = true;
             StartCoroutine("MoveUP");
             ug.MoveNext();
         }

@@ -317,8 +317,11 @@ public class QTE2 : MonoBehaviour
         else if (!onFloor)
         {
             anime.Play("Jump");
-            sfx.clip = flap;
-            sfx.Play();
+            if (sfx.clip != flap || !sfx.isPlaying)
+            {
+                sfx.clip = flap;
+                sfx.Play();
+            }
         }
         else if (rb2d.velocity.x != 0)
         {
@@ -328,8 +331,11 @@ public class QTE2 : MonoBehaviour
         else
         {
             anime.Play("Idle");
-            sfx.clip = stand;
-            sfx.Play();
+            if (sfx.clip != stand || !sfx.isPlaying)
+            {
+                sfx.clip = stand;
+                sfx.Play();
+            }
         }
 
     }

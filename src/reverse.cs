@@ -30,7 +30,8 @@ public class reverse : MonoBehaviour
     void Update()
     {
         // Input is read every frame here and applied to the body in FixedUpdate.
-        jump = Input.GetKeyDown(KeyCode.Space) && onFloor;
+        // A jump press is kept until then.
+        jump |= Input.GetKeyDown(KeyCode.Space) && onFloor;
 
         left = Input.GetKey("right");
         right = Input.GetKey("left");
@@ -76,7 +77,7 @@ public class reverse : MonoBehaviour
 
         if (jump)
         {
-
+            jump = false;
             y_velocity = jumpForce;
         }
 

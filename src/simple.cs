@@ -30,7 +30,8 @@ public class simple : MonoBehaviour
     void Update()
     {
         // Space counts only while a floor trigger is touched, so there is no mid-air jump.
-        jump = Input.GetKeyDown(KeyCode.Space) && onFloor;
+        // A press is kept until FixedUpdate applies it.
+        jump |= Input.GetKeyDown(KeyCode.Space) && onFloor;
 
         right = Input.GetKey("right");
         left = Input.GetKey("left");
@@ -76,7 +77,7 @@ public class simple : MonoBehaviour
 
         if (jump)
         {
-
+            jump = false;
             y_velocity = jumpForce;
         }
 

@@ -263,6 +263,8 @@ namespace UnityEngine
         double playAt = double.MaxValue;
 
         public bool isPlaying => World.time >= playAt - World.Epsilon;
+        /// <summary>Seconds played since the clip last started.</summary>
+        public float time => isPlaying ? (float)(World.time - playAt) : 0;
         public void Play() => PlayDelayed(0);
         public void PlayDelayed(float delay) => playAt = World.time + delay;
         public void PlayOneShot(AudioClip clip) => oneShot = clip;

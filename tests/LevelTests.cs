@@ -148,9 +148,12 @@ public class LevelTests
     [Fact]
     public void QtePromptsFollowTheChickenAndTheirKeysSteerIt()
     {
-        Play("qte", "wait 0.05\nenter chicken floor\nwait 0.05");
+        Play("qte", "wait 0.05");
+        Assert.Equal(("flap", true), (Get<AudioSource>("chicken").clip.name, Get<AudioSource>("chicken").time > 0));
+        Run("enter chicken floor\nwait 0.05");
         Assert.Equal(Find("spawn").transform.position, Find("chicken").transform.position);
         Assert.Equal("Idle", Get<Animator>("chicken").state);
+        Assert.Equal(("stand", true), (Get<AudioSource>("chicken").clip.name, Get<AudioSource>("chicken").time > 0));
         var left = Prompt(0);
         Answer(0);
         Assert.NotSame(left, Prompt(0));
@@ -193,6 +196,7 @@ public class LevelTests
         new SavWav().Save(input, voice);
         Environment.SetEnvironmentVariable("MICROPHONE_WAV", input);
         string saved = Path.Combine(Application.persistentDataPath, "oopsi.wav");
+        Directory.CreateDirectory(Application.persistentDataPath);
         File.Delete(saved);
 
         Program.Build("mic");
@@ -260,7 +264,8 @@ public class LevelTests
         Console.SetOut(output);
         try
         {
-            Play("recorder", "down Z\nwait 0.1\nup Z\nwait 4\ndown X\nwait 0.1");
+            Play("recorder", "down Z\nwait 0.1\nup Z\nwait 4\ndown X\nwait 0.1\nup X");
+            Run("down Z\nwait 0.1\nup Z\nwait 1\ndown X\nwait 0.1\nup X\nwait 3\ndown X\nwait 0.1");
         }
         finally
         {
@@ -268,5 +273,6 @@ public class LevelTests
         }
         Assert.Contains("176400", output.ToString());
         Assert.True(Get<AudioSource>("recorder").isPlaying);
+        Assert.Equal("mic 2", Get<AudioSource>("recorder").clip.name);
     }
 }
